@@ -171,6 +171,11 @@ namespace UnityEngine
 			return list;
 		}
 
+		public static List<GameObject> Roots()
+		{
+			return objects.FindAll(go => go.transform.parent == null);
+		}
+
 		public static string PathOf(GameObject go)
 		{
 			return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;

@@ -193,8 +193,7 @@ public class BgmPlayer : MonoBehaviour
 
 	IEnumerator FadeIn ()
 	{
-		// The name passed here has a trailing space, so it does not match the "FadeOut" coroutine.
-		StopCoroutine ("FadeOut ");
+		StopCoroutine ("FadeOut");
 		float duration = 0.3f;
 		float time = 0;
 		

@@ -708,6 +708,7 @@ public class TopSceneController : MonoBehaviour {
 		BgmPlayer.instance.SetBGM ("Top");
 		SwitchPopUP (2);
 		if(TDramaManager.instance.get() != null) {
+			dramas = TDramaManager.instance.get();
 			SetScroll ();
 		}else{
 			if (tDramaAPI == null) {

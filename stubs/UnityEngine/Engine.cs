@@ -321,6 +321,7 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = CloneObject(source, map);
+			copy.name = source.name + "(Clone)";
 			foreach (Object o in map.Values) {
 				if (o is Component component) {
 					Remap(component, map);

@@ -58,6 +58,7 @@ public class Game : IDisposable
 		Shows("Canvas/CharaTop", "sprite=charatop_" + dramaId);
 		Tap("Canvas", "ViewStoryList");
 		Shows("Canvas/StoryList/Scroll/StoryListGrid", "product_thum_");
+		Wait(0.3f);
 	}
 
 	/// <summary>What the scripts and the engine printed so far.</summary>

@@ -220,8 +220,9 @@ public class StoryList : MonoBehaviour
         StoryTitile.text = situation.title;
         StoryDetail.text = situation.description;
 
-        // Only BuyBtn is reset here. FreeReadBtn and ReadBtn keep whatever state an earlier
-        // opening gave them.
+        // All three buttons are reset, so exactly one of them shows.
+        FreeReadBtn.SetActive(false);
+        ReadBtn.SetActive(false);
         BuyBtn.SetActive(false);
         if (situation.product_id == "0")
         {

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using Api;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+public class ApiTests
+{
+	[Fact]
+	public void UserCallsPostTheirFieldsAndLoadTheReturnedUserAndATakeOverNeedsAUserBack()
+	{
+		using Game game = new Game();
+		game.Start();
+		TUserAPI api = Commands.Find("Canvas").AddComponent<TUserAPI>();
+		string uuid = Me.instance.getUuId();
+		List<bool> results = new List<bool>();
+		TUserAPI.CallBackUserUpdate done = isSuccess => results.Add(isSuccess);
+		api.UserRegist(uuid, done);
+		api.UserGet(uuid, done);
+		api.UserUpdatePasswd(uuid, "100001", "pass1234", done);
+		api.UserUpdateName(uuid, "100001", "山田", "花子", done);
+		api.UserUpdateName("佐藤", "太郎", done);
+		api.UserUpdateBirthDay("4", "1", done);
+		api.UserUpdateColor("blue", done);
+		api.UserUpdateFood("sushi", done);
+		api.BuyTicket("2", "100", done);
+		api.ChangeCharaId("1", done);
+		Assert.True(game.Until(() => results.Count == 10));
+		Assert.DoesNotContain(false, results);
+		JsonObject user = game.Server.Users[uuid];
+		foreach (string[] field in new[] { new[] { "password", "pass1234" }, new[] { "last_name", "佐藤" }, new[] { "first_name", "太郎" }, new[] { "birth_m", "4" },
+				new[] { "birth_d", "1" }, new[] { "color", "blue" }, new[] { "food", "sushi" }, new[] { "get_ticket", "2" }, new[] { "consume_coin", "100" }, new[] { "chara_id", "1" } }) {
+			Assert.Equal(field[1], (string)user[field[0]]);
+		}
+		Assert.Equal("pass1234", Me.instance.getPasswd());
+
+		results.Clear();
+		api.UsertTakeOver("new-device", "100001", "wrong123", "1", done);
+		Assert.True(game.Until(() => results.Count == 1));
+		api.UsertTakeOver("new-device", "100001", "pass1234", "1", done);
+		Assert.True(game.Until(() => results.Count == 2));
+		Assert.Equal(new[] { false, true }, results);
+	}
+
+	[Fact]
+	public void AssetBundleDownloadGetsBundlesFromTheUrlsItBuildsAndKeepsOrUnloadsThemAsWritten()
+	{
+		using Game game = new Game();
+		game.Start();
+		AssetBundleDownload download = Commands.Find("Canvas").AddComponent<AssetBundleDownload>();
+		List<string> calls = new List<string>();
+		string name = "panel_" + Guid.NewGuid().ToString("N");
+		download.getAssetBundle(name, 1, (bool status, AssetBundle bundle) => calls.Add("assete " + status + " " + bundle.name));
+		Assert.True(game.Until(() => calls.Count == 1));
+		download.getAssetBundle(name, 1, (bool status, AssetBundle bundle) => calls.Add("cached " + status));
+		Assert.Equal("cached True", calls[1]);
+		Assert.NotNull(download.getAssetBundle(name, 1, (bool status, WWW www) => calls.Add("never")));
+		Assert.Null(download.getAssetBundle(name, 2, (bool status, WWW www) => calls.Add("www " + status + " " + www.url)));
+		Assert.True(game.Until(() => calls.Count == 3));
+		Assert.Equal("assete True " + name, calls[0]);
+		Assert.Equal("www True " + AppConfig.RES_ASSETE_BUNDLE + "Android/" + name, calls[2]);
+
+		string prefix = AppConfig.RES_ASSETE_BUNDLE + "Android/Panel";
+		Assert.Null(download.getAssetBundleWithObjectName(prefix, 1, "Panel", (bool status, WWW www, string objectName) => calls.Add("object " + objectName + " " + www.url)));
+		download.GET(prefix, 1, new JsonData("json"), (bool status, WWW www, JsonData json) => calls.Add("json " + status + " " + json));
+		download.GET(AppConfig.RES_ASSETE_BUNDLE + "Android/other", 3, (bool status, WWW www) => calls.Add("get " + status));
+		JsonData list = JsonMapper.ToObject("[{\"asset_bundle_file_name\":\"" + prefix + "\",\"version\":\"1\"},{\"asset_bundle_file_name\":\"http://127.0.0.1:1/none\",\"version\":\"1\"}]");
+		download.GETMultiple(list, wwws => calls.Add("multiple " + wwws.Count));
+		Assert.True(game.Until(() => calls.Count == 7));
+		Assert.Contains("object Panel " + prefix + ".android.unity3d", calls);
+		Assert.Contains("json True json", calls);
+		Assert.Contains("get True", calls);
+		Assert.Contains("multiple 1", calls);
+
+		AssetBundle panel = download.getAssetBundleWithObjectName(prefix, 1, "Panel", null);
+		Assert.Equal("Panel", download.bundle2PanelSprite(panel).name);
+		Assert.Equal("Panel", download.bundle2SpriteByName(panel, "Panel").name);
+		Assert.Null(download.bundle2SpriteByName(panel, "Other"));
+		download.UnloadAB(prefix, 1);
+		Assert.Null(download.getAssetBundleWithObjectName(prefix, 1, "Panel", (bool status, WWW www, string objectName) => calls.Add("again")));
+		Assert.True(game.Until(() => calls.Count == 8));
+	}
+
+	[Fact]
+	public void PaidItemsAreKeptOnceAndTableRowsAreKeyedByColumnWithTheValueCountChecked()
+	{
+		PlayerPrefs.DeleteAll();
+		AppUtil.SetPaidItem("pack_0_1");
+		AppUtil.SetPaidItem("pack_0_1");
+		AppUtil.SetPaidItem("pack_0_2");
+		Assert.Equal("[\"pack_0_1\",\"pack_0_2\"]", PlayerPrefs.GetString("KEY_PURCHASED_LIST"));
+		Assert.True(AppUtil.ItemPaidCheck("pack_0_2"));
+		Assert.False(AppUtil.ItemPaidCheck("pack_1_1"));
+
+		DataTable table = new DataTable();
+		table.Columns.AddRange(new[] { "id", "name" });
+		table.AddRow(new object[] { 1, "ミサキ" });
+		Assert.Equal("ミサキ", table[0]["name"]);
+		Assert.Null(table[0]["age"]);
+		Assert.Throws<IndexOutOfRangeException>(() => table.AddRow(new object[] { 2 }));
+		Assert.Single(table.Rows);
+	}
+}

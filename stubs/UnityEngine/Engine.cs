@@ -266,8 +266,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, name = name };
-			c.stack.Push(routine);
+			Coroutine c = new Coroutine { owner = owner, name = name, routine = routine };
 			routines.Add(c);
 			Step(c);
 			return c;
@@ -277,40 +276,21 @@ namespace UnityEngine
 		static void Step(Coroutine c)
 		{
 			c.waiting = null;
-			while (!c.done) {
-				IEnumerator top = c.stack.Peek();
-				bool moved;
-				try {
-					moved = top.MoveNext();
-				} catch (Exception e) {
+			try {
+				if (!c.routine.MoveNext()) {
 					c.done = true;
-					Report(e);
 					return;
 				}
-				if (c.done) {
-					return;
-				}
-				if (!moved) {
-					c.stack.Pop();
-					if (c.stack.Count == 0) {
-						c.done = true;
-					}
-					continue;
-				}
-				object current = top.Current;
-				if (current is IEnumerator inner) {
-					c.stack.Push(inner);
-					continue;
-				}
-				if (current is WaitForSeconds wait) {
-					float until = Time.time + wait.seconds;
-					c.waiting = () => Time.time >= until;
-				} else if (current is WWW www) {
-					c.waiting = () => www.isDone;
-				} else if (current is Coroutine other) {
-					c.waiting = () => other.done;
-				}
+			} catch (Exception e) {
+				c.done = true;
+				Report(e);
 				return;
+			}
+			if (c.routine.Current is WaitForSeconds wait) {
+				float until = Time.time + wait.seconds;
+				c.waiting = () => Time.time >= until;
+			} else if (c.routine.Current is WWW www) {
+				c.waiting = () => www.isDone;
 			}
 		}
 

@@ -34,11 +34,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return o != null;
-		}
-
 		public override bool Equals(object o)
 		{
 			return o is Object other ? this == other : o == null && destroyed;
@@ -185,7 +180,7 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Engine.objects.ToArray()) {
-				if (go.activeInHierarchy && !go.destroyed && (go.name == name || Engine.PathOf(go).EndsWith("/" + name) || Engine.PathOf(go) == name)) {
+				if (go.activeInHierarchy && !go.destroyed && go.name == name) {
 					return go;
 				}
 			}
@@ -225,7 +220,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal string name;
-		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal Func<bool> waiting;
 		internal bool done;
 	}
@@ -279,11 +274,6 @@ namespace UnityEngine
 		public int childCount
 		{
 			get { return children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
 		}
 
 		public void SetParent(Transform parent)

@@ -21,6 +21,7 @@ public static class Program
 		}) { IsBackground = true }.Start();
 
 		Engine.SceneBuilder = Scenes.Build;
+		Engine.SceneNames = Scenes.Names;
 		Engine.Build("Splash");
 		while (!lines.IsCompleted) {
 			if (lines.TryTake(out string line)) {

@@ -10,14 +10,14 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
+	public static readonly string[] Names = { "Splash", "Top" };
+
 	public static void Build(string name)
 	{
 		if (name == "Splash") {
 			Splash();
-		} else if (name == "Top") {
-			Top();
 		} else {
-			throw new ArgumentException("no scene " + name);
+			Top();
 		}
 	}
 

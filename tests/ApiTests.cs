@@ -15,20 +15,25 @@ public class ApiTests
 		game.Start();
 		TUserAPI api = Commands.Find("Canvas").AddComponent<TUserAPI>();
 		string uuid = Me.instance.getUuId();
-		List<bool> results = new List<bool>();
-		TUserAPI.CallBackUserUpdate done = isSuccess => results.Add(isSuccess);
-		api.UserRegist(uuid, done);
-		api.UserGet(uuid, done);
-		api.UserUpdatePasswd(uuid, "100001", "pass1234", done);
-		api.UserUpdateName(uuid, "100001", "山田", "花子", done);
-		api.UserUpdateName("佐藤", "太郎", done);
-		api.UserUpdateBirthDay("4", "1", done);
-		api.UserUpdateColor("blue", done);
-		api.UserUpdateFood("sushi", done);
-		api.BuyTicket("2", "100", done);
-		api.ChangeCharaId("1", done);
-		Assert.True(game.Until(() => results.Count == 10));
-		Assert.DoesNotContain(false, results);
+		// Each call is answered before the next, so the server keeps the last of each field.
+		bool Post(Action<TUserAPI.CallBackUserUpdate> call)
+		{
+			bool? result = null;
+			call(isSuccess => result = isSuccess);
+			Assert.True(game.Until(() => result != null));
+			return result.Value;
+		}
+		Assert.True(Post(done => api.UserRegist(uuid, done)));
+		Assert.True(Post(done => api.UserGet(uuid, done)));
+		Assert.True(Post(done => api.UserUpdatePasswd(uuid, "100001", "pass1234", done)));
+		Assert.True(Post(done => api.UserUpdateName(uuid, "100001", "山田", "花子", done)));
+		Assert.Equal("山田", (string)game.Server.Users[uuid]["last_name"]);
+		Assert.True(Post(done => api.UserUpdateName("佐藤", "太郎", done)));
+		Assert.True(Post(done => api.UserUpdateBirthDay("4", "1", done)));
+		Assert.True(Post(done => api.UserUpdateColor("blue", done)));
+		Assert.True(Post(done => api.UserUpdateFood("sushi", done)));
+		Assert.True(Post(done => api.BuyTicket("2", "100", done)));
+		Assert.True(Post(done => api.ChangeCharaId("1", done)));
 		JsonObject user = game.Server.Users[uuid];
 		foreach (string[] field in new[] { new[] { "password", "pass1234" }, new[] { "last_name", "佐藤" }, new[] { "first_name", "太郎" }, new[] { "birth_m", "4" },
 				new[] { "birth_d", "1" }, new[] { "color", "blue" }, new[] { "food", "sushi" }, new[] { "get_ticket", "2" }, new[] { "consume_coin", "100" }, new[] { "chara_id", "1" } }) {
@@ -36,12 +41,8 @@ public class ApiTests
 		}
 		Assert.Equal("pass1234", Me.instance.getPasswd());
 
-		results.Clear();
-		api.UsertTakeOver("new-device", "100001", "wrong123", "1", done);
-		Assert.True(game.Until(() => results.Count == 1));
-		api.UsertTakeOver("new-device", "100001", "pass1234", "1", done);
-		Assert.True(game.Until(() => results.Count == 2));
-		Assert.Equal(new[] { false, true }, results);
+		Assert.False(Post(done => api.UsertTakeOver("new-device", "100001", "wrong123", "1", done)));
+		Assert.True(Post(done => api.UsertTakeOver("new-device", "100001", "pass1234", "1", done)));
 	}
 
 	[Fact]

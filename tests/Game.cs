@@ -30,6 +30,7 @@ public class Game : IDisposable
 		Server = new GameServer(port, Path.Combine(AppContext.BaseDirectory, "data.json"));
 		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
 		Engine.SceneBuilder = Scenes.Build;
+		Engine.SceneNames = Scenes.Names;
 		Console.SetOut(output);
 	}
 

@@ -40,8 +40,8 @@ public class SettingTests
 		bgm.restartBgm();
 		Assert.Contains("audio=Story playing volume=0.11", game.Show("BgmPlayer"));
 		bgm.FadeOutBGM(0.6f);
-		game.Wait(0.5f);
-		Assert.InRange(bgm.GetComponent<AudioSource>().volume, 0.001f, 0.06f);
+		game.Wait(1f);
+		Assert.InRange(bgm.GetComponent<AudioSource>().volume, 0.03f, 0.04f);
 		bgm.SetBGMNUll();
 		Assert.Contains("BgmPlayer audio=none stopped", game.Show("BgmPlayer"));
 

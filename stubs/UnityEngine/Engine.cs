@@ -111,9 +111,16 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The scenes in the build, which SceneBuilder builds.</summary>
+		public static string[] SceneNames = new string[0];
+
 		/// <summary>Application.LoadLevel: the scene changes at the end of the frame.</summary>
 		internal static void LoadLevel(string name)
 		{
+			if (Array.IndexOf(SceneNames, name) < 0) {
+				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
 			pendingLevel = name;
 		}
 

@@ -44,11 +44,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
-		}
-
 		public static void Destroy(Object o)
 		{
 			Engine.destroyQueue.Add(o);
@@ -74,9 +69,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in Engine.objects.ToArray()) {
 				if (go.activeInHierarchy && !go.destroyed) {
-					if (go is T found) {
-						return found;
-					}
 					T component = go.GetComponent<T>();
 					if (component != null) {
 						return component;

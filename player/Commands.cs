@@ -50,9 +50,11 @@ public static class Commands
 			case "show":
 				return Show(words.Length > 1 ? words[1] : string.Empty);
 			}
-			return "unknown command: " + words[0];
+			return "unknown command: " + words[0] + "\n";
 		} catch (IndexOutOfRangeException) {
-			return "usage: tap PATH METHOD [ARG] | set PATH VALUE | wait SECONDS | show [PATH]";
+			return "usage: tap PATH METHOD [ARG] | set PATH VALUE | wait SECONDS | show [PATH]\n";
+		} catch (FormatException e) {
+			return e.Message + "\n";
 		}
 	}
 
@@ -84,7 +86,7 @@ public static class Commands
 	{
 		GameObject go = Find(path);
 		if (go == null || !go.activeInHierarchy) {
-			return "no active object at " + path;
+			return "no active object at " + path + "\n";
 		}
 		foreach (MonoBehaviour component in go.GetComponents<MonoBehaviour>()) {
 			MethodInfo m = component.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance);
@@ -100,7 +102,7 @@ public static class Commands
 			}
 			return string.Empty;
 		}
-		return "no method " + method + " at " + path;
+		return "no method " + method + " at " + path + "\n";
 	}
 
 	// Sets what the object shows, as typing does.
@@ -108,7 +110,7 @@ public static class Commands
 	{
 		GameObject go = Find(path);
 		if (go == null) {
-			return "no object at " + path;
+			return "no object at " + path + "\n";
 		}
 		if (go.GetComponent<InputField>() != null) {
 			go.GetComponent<InputField>().text = value;
@@ -117,7 +119,7 @@ public static class Commands
 		} else if (go.GetComponent<Text>() != null) {
 			go.GetComponent<Text>().text = value;
 		} else {
-			return "nothing to set at " + path;
+			return "nothing to set at " + path + "\n";
 		}
 		return string.Empty;
 	}

@@ -25,11 +25,8 @@ public class GameServer
 	readonly Dictionary<string, HashSet<string>> bought = new Dictionary<string, HashSet<string>>();
 	readonly Dictionary<string, int> vouchers = new Dictionary<string, int>();
 
-	public int Port { get; }
-
 	public GameServer(int port, string dataFile)
 	{
-		Port = port;
 		data = JsonNode.Parse(File.ReadAllText(dataFile)).AsObject();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();

@@ -81,20 +81,19 @@ public class PopupTests
 		game.Start();
 		PlayerPrefs.SetInt("isFirst_0", 1);
 		game.OpenStoryList("0");
-		foreach (string popup in new[] { "BuyFinishPopup", "CampaginFinishPopup" }) {
-			string path = popup == "BuyFinishPopup" ? "Canvas/StoryList/" + popup : "Canvas/" + popup;
+		string[] finishPopups = { "Canvas/StoryList/BuyFinishPopup", "Canvas/CampaginFinishPopup" };
+		foreach (string path in finishPopups) {
 			Commands.Find(path).SetActive(true);
-			game.Tap("Canvas/StoryList", "Close" + popup);
+			game.Tap("Canvas/StoryList", "Close" + Commands.Find(path).name);
 			Assert.True(game.Until(() => game.Show(path) == string.Empty));
 			game.Wait(0.3f);
 			Assert.Equal(string.Empty, game.Show("Canvas/StoryList/ComplatePopup"));
 		}
 		TDramaManager.instance.UpDateIsPurchased("2");
 		TDramaManager.instance.UpDateIsPurchased("3");
-		foreach (string popup in new[] { "BuyFinishPopup", "CampaginFinishPopup" }) {
-			string path = popup == "BuyFinishPopup" ? "Canvas/StoryList/" + popup : "Canvas/" + popup;
+		foreach (string path in finishPopups) {
 			Commands.Find(path).SetActive(true);
-			game.Tap("Canvas/StoryList", "Close" + popup);
+			game.Tap("Canvas/StoryList", "Close" + Commands.Find(path).name);
 			game.Shows("Canvas/StoryList/ComplatePopup", "全ボイスパック購入ありがとうございます");
 			game.Tap("Canvas/StoryList", "CloseComplatePopup");
 			Assert.True(game.Until(() => game.Show("Canvas/StoryList/ComplatePopup") == string.Empty));

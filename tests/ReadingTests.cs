@@ -9,7 +9,6 @@ public class ReadingTests
 	// Opens a pack of drama 0 from its list, with the character's first visit already done.
 	static void OpenPack(Game game, int index)
 	{
-		game.Start();
 		PlayerPrefs.SetInt("isFirst_0", 1);
 		game.OpenStoryList("0");
 		game.Tap("Canvas/StoryList/Scroll/StoryListGrid/" + index, "TappedThis");
@@ -21,6 +20,7 @@ public class ReadingTests
 	public void PrologueTypesEachLineWithItsNameBackgroundSoundAndEffectsThenFadesIntoTheStory()
 	{
 		using Game game = new Game();
+		game.Start();
 		OpenPack(game, 0);
 		Assert.Contains("BgmPlayer audio=Prolouge playing", game.Show("BgmPlayer"));
 		game.Tap(Prolouge, "tappedScreen");
@@ -55,6 +55,7 @@ public class ReadingTests
 	public void PrologueKeepsItsOwnBgmAfterAFadeToTheStoryClipAndSkipReloadsTop()
 	{
 		using Game game = new Game();
+		game.Start();
 		OpenPack(game, 0);
 		game.Tap("Canvas", "CloseProlougePopUP");
 		game.Shows("BgmPlayer", "audio=Top playing volume=0.11");
@@ -93,6 +94,7 @@ public class ReadingTests
 	public void StoryPlaysEachVoiceWithItsStillAndWordsThenTheFreeFinishAndClosingUnloads()
 	{
 		using Game game = new Game();
+		game.Start();
 		OpenPack(game, 0);
 		game.Tap("Canvas", "TappedStory");
 		game.Shows(Story, "backGroundImage sprite=still_1_a");
@@ -131,10 +133,8 @@ public class ReadingTests
 		using Game game = new Game();
 		game.Start();
 		TDramaManager.instance.UpDateIsPurchased("2");
-		PlayerPrefs.SetInt("isFirst_0", 1);
-		game.OpenStoryList("0");
-		game.Tap("Canvas/StoryList/Scroll/StoryListGrid/1", "TappedThis");
-		game.Shows(Prolouge, "backGroundImage sprite=bg_2_1");
+		OpenPack(game, 1);
+		Assert.Contains("backGroundImage sprite=bg_2_1", game.Show(Prolouge));
 		game.Tap("Canvas", "TappedStory");
 		game.Shows(Story, "backGroundImage sprite=still_2_a");
 		game.Tap(Story, "tappedScreen");

@@ -95,7 +95,7 @@ namespace UnityEngine
 				StopRoutines(c => c.owner == component);
 				return;
 			}
-			if (go.activeInHierarchy && !go.prefab) {
+			if (go.activeInHierarchy) {
 				ActiveChanged(go, false);
 			}
 			if (go.transform.parent != null) {

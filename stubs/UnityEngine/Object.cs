@@ -92,10 +92,6 @@ namespace UnityEngine
 		internal bool prefab;
 		public RectTransform transform;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			this.name = name;

@@ -142,9 +142,9 @@ public class AssetBundleDownload : MonoBehaviour
 			
 			if (www.error != null) {
 				
-				// Download errors throw here instead of calling back with false, so the caller
-				// gets no callback.
-				throw new Exception ("WWW download:" + www.error + url);
+				callBack (false, www, ObjectName);
+				
+				yield break;
 				
 			}
 			
@@ -499,9 +499,8 @@ public class AssetBundleDownload : MonoBehaviour
 			
 			abRef.assetBundle = www.assetBundle;
 			
-			// Add throws if the key already exists, because the map is not checked before the
-			// download.
-			dictAssetBundleRefs.Add (keyName, abRef);
+			// A bundle already kept is replaced by the new download.
+			dictAssetBundleRefs [keyName] = abRef;
 			
 			callBack (true, www);
 			

@@ -270,6 +270,7 @@ public class Prolouge : MonoBehaviour {
 
 	IEnumerator FadeIn(){
 		Debug.Log ("FadeIn");
+		isFade = true;
 		float alfa = 0;
 		while (alfa < 1.0) {
 			alfa += 0.05f;
@@ -282,11 +283,13 @@ public class Prolouge : MonoBehaviour {
 		// finishing text.
 		isTyping = false;
 		yield return 0;
+		isFade = false;
 		tappedScreen();
 	}
 
 	IEnumerator FadeOut(){
 		Debug.Log ("FadeOut");
+		isFade = true;
 		float alfa = 1;
 		while (alfa > 0.0) {
 			alfa -= 0.05f;
@@ -295,6 +298,7 @@ public class Prolouge : MonoBehaviour {
 			yield return new WaitForSeconds (0.01f);
 		}
 		FadeInOut.GetComponent<CanvasGroup> ().alpha = 0;
+		isFade = false;
 		StopCoroutine ("TypeWitter");
 		StartCoroutine ("TypeWitter");
 		yield return 0;

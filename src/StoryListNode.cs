@@ -93,13 +93,13 @@ public class StoryListNode : MonoBehaviour
         TDramaManager.instance.SetCurrentSituation(situation);
         if (situation.Equals("1"))    // 無料時
         {
-            GameObject.FindObjectOfType<TopSceneController>().TappedProlouge();
+            TappedThis();
         }
         else// 有料時
         {
             if (situation.product_id.Equals("0"))
             {
-                GameObject.FindObjectOfType<TopSceneController>().TappedProlouge();
+                TappedThis();
             }
             else
             {

@@ -757,7 +757,7 @@ public class TopSceneController : MonoBehaviour {
 			if (PlayerPrefs.GetInt ("situation") == 1) {
 				StoryDetailPopUp.SetActive (false);
 			}
-			if (PlayerPrefs.GetInt ("album") == 1) {
+			if (PlayerPrefs.GetInt ("album") == 1 && situation != null) {
 				Debug.Log ("アルバムスイッチきてる");
 				if (situation.is_purchased.Equals ("1") || situation.product_id.Equals ("0")) {
 					FindObjectOfType<Album> ().TappedSinglePlay (situation, voice.assete_bundle);

@@ -79,9 +79,15 @@ public class ApiTests
 		Assert.Equal("Panel", download.bundle2PanelSprite(panel).name);
 		Assert.Equal("Panel", download.bundle2SpriteByName(panel, "Panel").name);
 		Assert.Null(download.bundle2SpriteByName(panel, "Other"));
+		string other = AppConfig.RES_ASSETE_BUNDLE + "Android/other";
+		download.GET(other, 3, (bool status, WWW www) => calls.Add("again " + status + " " + (www.assetBundle == download.getAssetBundleWithObjectName(other, 3, null, null))));
+		download.getAssetBundleWithObjectName("http://127.0.0.1:1/none", 1, "Panel", (bool status, WWW www, string objectName) => calls.Add("missing " + status));
+		Assert.True(game.Until(() => calls.Count == 9));
+		Assert.Contains("again True True", calls);
+		Assert.Contains("missing False", calls);
 		download.UnloadAB(prefix, 1);
 		Assert.Null(download.getAssetBundleWithObjectName(prefix, 1, "Panel", (bool status, WWW www, string objectName) => calls.Add("again")));
-		Assert.True(game.Until(() => calls.Count == 8));
+		Assert.True(game.Until(() => calls.Count == 10));
 	}
 
 	[Fact]

@@ -110,7 +110,7 @@ public class CharaTests
 		Assert.Contains("BuyBtn/Text \"480円で購入\"", detail);
 		Assert.DoesNotContain("ReadBtn", detail);
 
-		game.Tap(grid + "0", "TappedThis");
+		game.Tap(grid + "0", "TappedRead");
 		Assert.NotEqual(string.Empty, game.Show("Loading/LoadingChara"));
 		game.Shows("Canvas/ProlougePopUP", "backGroundImage sprite=bg_1_1");
 		Assert.Equal(string.Empty, game.Show("Loading/LoadingChara"));

@@ -41,7 +41,9 @@ public class ReadingTests
 		game.Shows(Prolouge, "Story \"…\"");
 		game.Wait(0.2f);
 		game.Tap(Prolouge, "tappedScreen");
-		Assert.True(FadesUntil(game, Prolouge, "Story \"放課後。\""));
+		// This tap falls in the "in" fade and is to be ignored.
+		game.Tap(Prolouge, "tappedScreen");
+		Assert.True(FadesUntil(game, Prolouge, "Story \"放課後。\"", true));
 		Assert.Contains("backGroundImage sprite=bg_1_2", game.Show(Prolouge));
 		Assert.Contains("BgmPlayer audio=Prolouge playing", game.Show("BgmPlayer"));
 
@@ -70,13 +72,18 @@ public class ReadingTests
 		Assert.Equal("Top", Engine.LoadedLevel);
 	}
 
-	// Whether the screen faded to opaque and back before it showed the text.
-	static bool FadesUntil(Game game, string path, string text)
+	// Whether the screen faded to opaque and back before it showed the text; a tap while it clears
+	// is to be ignored.
+	static bool FadesUntil(Game game, string path, string text, bool tapWhileClearing = false)
 	{
 		CanvasGroup fade = Commands.Find(path + "/FadeInOut").GetComponent<CanvasGroup>();
 		float opaque = 0;
 		game.Until(() => {
 			opaque = System.Math.Max(opaque, fade.alpha);
+			if (tapWhileClearing && opaque > 0.99f && fade.alpha < 0.9f) {
+				tapWhileClearing = false;
+				game.Tap(path, "tappedScreen");
+			}
 			return game.Show(path).Contains(text) && fade.alpha <= 0;
 		});
 		return opaque > 0.99f && game.Show(path).Contains(text);

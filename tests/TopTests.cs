@@ -93,6 +93,8 @@ public class TopTests
 
 		game.Tap("PopupManager", "CloseTuto2Popup");
 		game.Wait(0.3f);
+		game.Tap("Canvas/TopPopUP/CharaBanner0", "Tapped");
+		game.Tap("Canvas", "TappedAlbum");
 		game.Tap("Canvas", "TappedStart");
 		game.Tap("Canvas/DramaListPopUP/Grid/1", "TappedThis");
 		Assert.DoesNotContain("Tuto2Popup", game.Show("PopupManager"));

@@ -151,6 +151,8 @@ public static class Commands
 				screen.Append(" sprite=" + (image.sprite == null ? "none" : image.sprite.name));
 			} else if (c is Slider slider) {
 				screen.Append(" slider=" + Number(slider.value));
+			} else if (c is ScrollRect scroll) {
+				screen.Append(" scroll=" + Number(scroll.verticalNormalizedPosition));
 			} else if (c is AudioSource audio) {
 				screen.Append(" audio=" + (audio.clip == null ? "none" : audio.clip.name) + (audio.oneShot == null ? string.Empty : " oneshot=" + audio.oneShot.name)
 					+ (audio.isPlaying ? " playing" : " stopped") + " volume=" + Number(audio.volume));

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class AlbumTests
@@ -74,7 +73,7 @@ public class AlbumTests
 		Assert.Contains("BuyBtn/Text \"360円で購入\"", game.Show("Canvas/Album/DetailPopup"));
 
 		game.Tap("Canvas/Album", "TappedScroll", "2");
-		Assert.Equal(1f - 2f / 7f, Commands.Find("Canvas/Album/Scroll").GetComponent<ScrollRect>().verticalNormalizedPosition, 3);
+		Assert.Contains("Canvas/Album/Scroll scroll=0.714", game.Show("Canvas/Album/Scroll"));
 
 		game.Tap(Rows + "5", "TappedBuy");
 		game.Shows("Canvas/StoryList/BuyPopup", "StoryTitle \"帰り道\"");

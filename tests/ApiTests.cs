@@ -64,9 +64,10 @@ public class ApiTests
 		Assert.Equal("www True " + AppConfig.RES_ASSETE_BUNDLE + "Android/" + name, calls[2]);
 
 		string prefix = AppConfig.RES_ASSETE_BUNDLE + "Android/Panel";
+		string other = AppConfig.RES_ASSETE_BUNDLE + "Android/other";
 		Assert.Null(download.getAssetBundleWithObjectName(prefix, 1, "Panel", (bool status, WWW www, string objectName) => calls.Add("object " + objectName + " " + www.url)));
 		download.GET(prefix, 1, new JsonData("json"), (bool status, WWW www, JsonData json) => calls.Add("json " + status + " " + json));
-		download.GET(AppConfig.RES_ASSETE_BUNDLE + "Android/other", 3, (bool status, WWW www) => calls.Add("get " + status));
+		download.GET(other, 3, (bool status, WWW www) => calls.Add("get " + status));
 		JsonData list = JsonMapper.ToObject("[{\"asset_bundle_file_name\":\"" + prefix + "\",\"version\":\"1\"},{\"asset_bundle_file_name\":\"http://127.0.0.1:1/none\",\"version\":\"1\"}]");
 		download.GETMultiple(list, wwws => calls.Add("multiple " + wwws.Count));
 		Assert.True(game.Until(() => calls.Count == 7));
@@ -79,7 +80,6 @@ public class ApiTests
 		Assert.Equal("Panel", download.bundle2PanelSprite(panel).name);
 		Assert.Equal("Panel", download.bundle2SpriteByName(panel, "Panel").name);
 		Assert.Null(download.bundle2SpriteByName(panel, "Other"));
-		string other = AppConfig.RES_ASSETE_BUNDLE + "Android/other";
 		download.GET(other, 3, (bool status, WWW www) => calls.Add("again " + status + " " + (www.assetBundle == download.getAssetBundleWithObjectName(other, 3, null, null))));
 		download.getAssetBundleWithObjectName("http://127.0.0.1:1/none", 1, "Panel", (bool status, WWW www, string objectName) => calls.Add("missing " + status));
 		Assert.True(game.Until(() => calls.Count == 9));

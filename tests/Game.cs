@@ -16,6 +16,7 @@ public class Game : IDisposable
 	public readonly GameServer Server;
 	readonly StringWriter output = new StringWriter();
 	readonly TextWriter console = Console.Out;
+	readonly string server;
 
 	public Game()
 	{
@@ -28,7 +29,8 @@ public class Game : IDisposable
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		Server = new GameServer(port, Path.Combine(AppContext.BaseDirectory, "data.json"));
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
+		server = "http://127.0.0.1:" + port;
+		Network(true);
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.SceneNames = Scenes.Names;
 		Console.SetOut(output);
@@ -60,6 +62,12 @@ public class Game : IDisposable
 		Tap("Canvas", "ViewStoryList");
 		Shows("Canvas/StoryList/Scroll/StoryListGrid", "product_thum_");
 		Wait(0.3f);
+	}
+
+	/// <summary>Points the scripts' requests at the server, or at a closed port as a lost network.</summary>
+	public void Network(bool up)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", up ? server : "http://127.0.0.1:1");
 	}
 
 	/// <summary>What the scripts and the engine printed so far.</summary>

@@ -33,7 +33,7 @@ public class TopTests
 
 		Engine.Reset();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		game.Server.Stop();
+		game.Network(false);
 		Engine.Build("Splash");
 		Assert.Contains("通信", game.Alert());
 		game.Wait(1.5f);
@@ -72,7 +72,7 @@ public class TopTests
 		Assert.Equal(3, game.Show("Canvas/DramaListPopUP/Grid").Split('\n').Count(line => line.Contains("(Clone) ")));
 
 		TDramaManager.instance.Set(null);
-		game.Server.Stop();
+		game.Network(false);
 		game.Tap("Canvas", "TappedStart");
 		Assert.Contains("通信", game.Alert());
 	}

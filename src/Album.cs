@@ -232,7 +232,13 @@ public class Album : MonoBehaviour {
 					downloaded_file++;
 				}else{
 					cachingLoadAssetBundle.LoadAssetBundle(situation.voices[i].assete_bundle, 2, new CachingLoadAssetBundle.CallBack((isSuccess, bundle)=>{
-						
+						if (!isSuccess) {
+							StopCoroutine("checkDownLoading");
+							nowPlayingSituationId = "-1";
+							Loading.instance.HiddenLoading();
+							PopupManager.instance.ShowNetWorkErrDialog();
+							return;
+						}
 						Debug.Log("ASSETBUNDLE LOADED!! :: " + situation.voices[tmp].assete_bundle);
 						AudioClip v_clip = bundle.LoadAsset<AudioClip>(situation.voices[tmp].assete_bundle);
 						clips[tmp] = v_clip;

@@ -74,11 +74,12 @@ public class SplashSceneController : MonoBehaviour
 
 		DramaAPI.RequestAll( delegate( bool isSuccess  ,TDrama[] drama)
 			{
-				// On failure nothing happens, so the splash screen stays with no dialog.
 				if ( isSuccess )
 				{
 					TDramaManager.instance.Set(drama);
 					StartCoroutine("LoadAsyncScene");
+				}else{
+					PopupManager.instance.ShowNetWorkErrDialog();
 				}
 			}
 		);

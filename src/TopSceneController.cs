@@ -113,12 +113,17 @@ public class TopSceneController : MonoBehaviour {
 			assetBundleDownload.LoadAssetBundle(fileName, 1, (bool isSuccess, AssetBundle bundle ) => {
 				if(isSuccess) {
 					TDramaManager.instance.Assetes.Add(fileName,bundle);
-					Loading.instance.HiddenLoading();
-					isDownLoading = false;
+				}else{
+					PopupManager.instance.ShowNetWorkErrDialog();
 				}
+				Loading.instance.HiddenLoading();
+				isDownLoading = false;
 			});
 			while(isDownLoading){
 				yield return 0;
+			}
+			if(!TDramaManager.instance.Assetes.ContainsKey(fileName)) {
+				yield break;
 			}
 			var clip = TDramaManager.instance.Assetes[fileName].LoadAsset<AudioClip>(fileName);
 		GameObject.Find("VoicePlayer").GetComponent<AudioSource>().clip = clip;
@@ -258,6 +263,8 @@ public class TopSceneController : MonoBehaviour {
                         Debug.Log(index + " : " +  TDramaManager.instance.storys[index].background);
                         isDownLoading = true;
                         TDramaManager.instance.Assetes.Add(TDramaManager.instance.storys[index].background,bundle);
+                    }else{
+                        DownLoadStoryFailed();
                     }
                 });
                 while(!isDownLoading){
@@ -279,6 +286,8 @@ public class TopSceneController : MonoBehaviour {
                     if(isSuccess) {
                         isDownLoading = true;
                         TDramaManager.instance.Assetes.Add(TDramaManager.instance.GetCurrentSituation().voices[index].assete_bundle,bundle);
+                    }else{
+                        DownLoadStoryFailed();
                     }
                 });
                 while(!isDownLoading){
@@ -302,6 +311,8 @@ public class TopSceneController : MonoBehaviour {
                         Debug.Log(TDramaManager.instance.GetCurrentSituation().voices[index].still_file);
                         isDownLoading = true;
                         TDramaManager.instance.Assetes.Add(TDramaManager.instance.GetCurrentSituation().voices[index].still_file,bundle);
+                    }else{
+                        DownLoadStoryFailed();
                     }
                 });
                 while(!isDownLoading){
@@ -327,6 +338,8 @@ public class TopSceneController : MonoBehaviour {
                             Debug.Log(TDramaManager.instance.storys[index].se);
                             isDownLoading = true;
                             TDramaManager.instance.Assetes.Add(TDramaManager.instance.storys[index].se,bundle);
+                        }else{
+                            DownLoadStoryFailed();
                         }
                     });
                     while(!isDownLoading){
@@ -344,6 +357,12 @@ public class TopSceneController : MonoBehaviour {
         yield return null;
 
 	}
+	void DownLoadStoryFailed(){
+		StopCoroutine ("DownLoadStoryBackGround");
+		TDramaManager.instance.selectIndex = -1;
+		Loading.instance.HiddenLoadingChara ();
+		PopupManager.instance.ShowNetWorkErrDialog ();
+	}
 	public void ViewProlougePopUP(){
 		Loading.instance.ViewLoadingChara ();
 		CampaginFinishPopup.SetActive (false);
@@ -352,6 +371,10 @@ public class TopSceneController : MonoBehaviour {
 			tStoryAPI = gameObject.AddComponent< Api.TStoryAPI>();
 		}
 		tStoryAPI.Request(TDramaManager.instance.GetCurrentSituation().situation_id, (bool isSuccess01, TStory[] storys_ ) => {
+			if(!isSuccess01) {
+				DownLoadStoryFailed();
+				return;
+			}
 			TDramaManager.instance.storys = storys_;
 			StartCoroutine ("DownLoadStoryBackGround");
 
@@ -530,8 +553,8 @@ public class TopSceneController : MonoBehaviour {
 
 		bool isDownLoad = true;
 		assetBundleDownload.LoadAssetBundleSprite("profile_" + TDramaManager.instance.selectedChara, 1, (bool isSuccess, AssetBundle bundle ) => {
+			isDownLoad = false;
 			if(isSuccess) {
-				isDownLoad = false;
 				TDramaManager.instance.Assetes.Add("profile_" + TDramaManager.instance.selectedChara, bundle);
 				CharaProfileImage.sprite = bundle.LoadAsset<Sprite>("profile_" + TDramaManager.instance.selectedChara);
 				Loading.instance.HiddenLoading();
@@ -539,6 +562,9 @@ public class TopSceneController : MonoBehaviour {
 				PopupManager.instance.OpenLerpAlphaScale(Profile, () => {
 					Loading.instance.SetSimpleGauge (0f);
 				});
+			}else{
+				Loading.instance.HiddenLoading();
+				PopupManager.instance.ShowNetWorkErrDialog();
 			}
 		});
 		Debug.Log ("DOWNLOADING");
@@ -582,8 +608,8 @@ public class TopSceneController : MonoBehaviour {
 			assetBundleDownload = gameObject.AddComponent< CachingLoadAssetBundle>();
 		}
 		assetBundleDownload.LoadAssetBundleSprite("charatop_" + dramaId, 1, (bool isSuccess, AssetBundle bundle ) => {
+			isDownLoad = false;
 			if(isSuccess) {
-				isDownLoad = false;
 				TDramaManager.instance.Assetes.Add("charatop_" + dramaId, bundle);
 				CharaTopImage.sprite = bundle.LoadAsset<Sprite>("charatop_" + dramaId);
 				Loading.instance.HiddenLoading();
@@ -591,6 +617,9 @@ public class TopSceneController : MonoBehaviour {
 				PopupManager.instance.OpenLerpAlphaScale(CharaTop, () => {
 					Loading.instance.SetSimpleGauge (0f);
 				});
+			}else{
+				Loading.instance.HiddenLoading();
+				PopupManager.instance.ShowNetWorkErrDialog();
 			}
 		});
 		Debug.Log ("DOWNLOADING");

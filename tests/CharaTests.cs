@@ -8,6 +8,11 @@ public class CharaTests
 	{
 		using Game game = new Game();
 		game.Start();
+		game.Network(false);
+		game.Tap("Canvas/TopPopUP/CharaBanner1", "Tapped");
+		Assert.Contains("通信", game.Alert());
+		Assert.Equal(string.Empty, game.Show("Loading/LoadingView") + game.Show("Canvas/CharaTop"));
+		game.Network(true);
 		Assert.Equal(string.Empty, Commands.Tap("Canvas/TopPopUP/CharaBanner1", "Tapped", null));
 		Assert.Equal("1", TDramaManager.instance.selectedChara);
 		Assert.NotEqual(string.Empty, game.Show("Loading/LoadingView"));
@@ -27,6 +32,11 @@ public class CharaTests
 		using Game game = new Game();
 		game.Start();
 		game.Tap("Canvas/TopPopUP/CharaBanner0", "Tapped");
+		game.Network(false);
+		game.Tap("Canvas", "ViewProfile");
+		Assert.Contains("通信", game.Alert());
+		Assert.Equal(string.Empty, game.Show("Loading/LoadingView") + game.Show("Canvas/Profile"));
+		game.Network(true);
 		game.Tap("Canvas", "ViewProfile");
 		game.Shows("Canvas/Profile", "Canvas/Profile/Image sprite=profile_0");
 		Assert.True(TDramaManager.instance.Assetes.ContainsKey("profile_0"));
@@ -81,6 +91,11 @@ public class CharaTests
 		game.Start();
 		PlayerPrefs.SetInt("isFirst_1", 1);
 		game.OpenStoryList("1");
+		game.Network(false);
+		game.Tap("Canvas/StoryList/Scroll/StoryListGrid/2", "TappedSampleVoice");
+		Assert.Contains("通信", game.Alert());
+		Assert.Equal(string.Empty, game.Show("Loading/LoadingView"));
+		game.Network(true);
 		game.Tap("Canvas/StoryList/Scroll/StoryListGrid/2", "TappedSampleVoice");
 		game.Shows("Canvas/VoicePlayer", "audio=sample_01_07 playing volume=0.86");
 	}
@@ -109,6 +124,19 @@ public class CharaTests
 		string detail = game.Show("Canvas/StoryList/DetailPopup");
 		Assert.Contains("BuyBtn/Text \"480円で購入\"", detail);
 		Assert.DoesNotContain("ReadBtn", detail);
+
+		// Its lines, then its bundles, fail to load; each time the list stays, with the error dialog.
+		game.Network(false);
+		game.Tap(grid + "0", "TappedRead");
+		Assert.Contains("通信", game.Alert());
+		Assert.Equal(string.Empty, game.Show("Loading/LoadingChara"));
+		game.Network(true);
+		game.Tap(grid + "0", "TappedRead");
+		Assert.True(game.Until(() => game.Output.Contains(" :00: bg_1_1")));
+		game.Network(false);
+		Assert.Contains("通信", game.Alert());
+		Assert.Equal(string.Empty, game.Show("Loading/LoadingChara") + game.Show("Canvas/ProlougePopUP"));
+		game.Network(true);
 
 		game.Tap(grid + "0", "TappedRead");
 		Assert.NotEqual(string.Empty, game.Show("Loading/LoadingChara"));

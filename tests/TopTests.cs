@@ -31,8 +31,18 @@ public class TopTests
 		Assert.Contains("通信", game.Alert());
 		Assert.Empty(game.Server.Users);
 
+		// The user is loaded, then the catalogue fails.
 		Engine.Reset();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Engine.Build("Splash");
+		Commands.Frame();
+		game.Network(false);
+		Assert.Contains("通信", game.Alert());
+		Assert.Single(game.Server.Users);
+		game.Wait(1.5f);
+		Assert.Equal("Splash", Engine.LoadedLevel);
+
+		Engine.Reset();
 		game.Network(false);
 		Engine.Build("Splash");
 		Assert.Contains("通信", game.Alert());

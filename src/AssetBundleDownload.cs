@@ -152,7 +152,7 @@ public class AssetBundleDownload : MonoBehaviour
 			
 			abRef.assetBundle = www.assetBundle;
 			
-			dictAssetBundleRefs.Add (keyName, abRef);
+			dictAssetBundleRefs [keyName] = abRef;
 			
 			callBack (true, www, ObjectName);
 			
@@ -221,7 +221,7 @@ public class AssetBundleDownload : MonoBehaviour
 				
 				FindObjectOfType<PopupManager> ().ShowNetWorkErrDialog ();
 				
-				callBack (false, www.assetBundle);
+				callBack (false, null);
 				
 				yield break;
 			}
@@ -238,7 +238,7 @@ public class AssetBundleDownload : MonoBehaviour
 			
 			abRef.assetBundle = www.assetBundle;
 			
-			dictAssetBundleRefs.Add (keyName, abRef);
+			dictAssetBundleRefs [keyName] = abRef;
 			
 			callBack (true, www.assetBundle);
 			
@@ -331,7 +331,7 @@ public class AssetBundleDownload : MonoBehaviour
 			
 			abRef.assetBundle = www.assetBundle;
 			
-			dictAssetBundleRefs.Add (keyName, abRef);
+			dictAssetBundleRefs [keyName] = abRef;
 			
 			callBack (true, www);
 			
@@ -377,6 +377,10 @@ public class AssetBundleDownload : MonoBehaviour
 	public void GET (string fileName, int version, JsonData jsondata = null, OnCompleteJson callBack = null)
 	{
 		string url = fileName + this.AssetBundleFileType;
+
+		if (callBack == null) {
+			callBack = delegate {};
+		}
 
 		StartCoroutine (DownloadAndCache (url, version, jsondata, callBack));
 	}
@@ -553,6 +557,10 @@ public class AssetBundleDownload : MonoBehaviour
 				
 				wwwList.Add (www);
 				
+			} else {
+				
+				www.Dispose ();
+				
 			}
 		}
 		
@@ -563,9 +571,9 @@ public class AssetBundleDownload : MonoBehaviour
 
 	public Sprite bundle2PanelSprite(AssetBundle bundle)
 	{
-		UnityEngine.Object[] assets = null;
+		UnityEngine.Object[] assets = new UnityEngine.Object[0];
 		try {
-			 // A load failure is swallowed and leaves assets null, so the loop below then throws.
+			 // A load failure is swallowed and leaves assets empty, so no sprite is found.
 			 assets = bundle.LoadAllAssets ();
 		}catch(Exception){
 		
@@ -583,7 +591,7 @@ public class AssetBundleDownload : MonoBehaviour
 
 	public Sprite bundle2SpriteByName(AssetBundle bundle, string SpriteName)
 	{
-		UnityEngine.Object[] assets = null;
+		UnityEngine.Object[] assets = new UnityEngine.Object[0];
 		try {
 			assets = bundle.LoadAllAssets ();
 		}catch(Exception){

@@ -115,8 +115,8 @@ public class BgmPlayer : MonoBehaviour
 	{
 		AudioSource source = this.gameObject.GetComponent<AudioSource> ();
 				
-		// The same name as the last request restarts only a stopped clip; a null clip clears the
-		// memory so the next call loads again.
+		// The same name as the last request restarts only a stopped clip, and fades a playing one
+		// back in after FadeOut; a null clip clears the memory so the next call loads again.
 		if(soundFile.Equals(DuplicateFile))
 		{
 			if(source.clip != null)
@@ -127,6 +127,10 @@ public class BgmPlayer : MonoBehaviour
 					
 					source.Play ();
 					
+					StartCoroutine ("FadeIn");
+				}
+				else
+				{
 					StartCoroutine ("FadeIn");
 				}
 			}
@@ -270,8 +274,7 @@ public class BgmPlayer : MonoBehaviour
 		
 		float firstVolume = gameObject.GetComponent<AudioSource>().volume;
 		
-		// Linear fade over duration in 0.2s steps. The last step lands just above zero and the
-		// volume is never set to exactly 0.
+		// Linear fade over duration in 0.2s steps, ending at 0.
 		while(duration > time)
 		{
 			gameObject.GetComponent<AudioSource>().volume = Mathf.Lerp(firstVolume, 0, time / duration);
@@ -280,5 +283,6 @@ public class BgmPlayer : MonoBehaviour
 			
 			time += wait;
 		}
+		gameObject.GetComponent<AudioSource>().volume = 0;
 	}
 }

@@ -46,6 +46,7 @@ public class Story : MonoBehaviour {
 
 	public GameObject FadeInOut;
 	bool isType;
+	bool isFade;
 
 
 	void Awake()
@@ -108,6 +109,7 @@ public class Story : MonoBehaviour {
 	void OnEnable()
 	{
 		isType = false;
+		isFade = false;
 		isFinish = false;
 		BgmPlayer.instance.SetBGM ("Story");
 		StoryText.text = string.Empty;
@@ -182,7 +184,9 @@ public class Story : MonoBehaviour {
 		 * 文章表示中にタップされたら文章を直ちに表示する
 		 * 
 		*/
-		bool isFade = false;
+		if (isFade) {
+			return;
+		}
 
 		if (isType) {
 			StopCoroutine ("TypeWitter");
@@ -249,8 +253,9 @@ public class Story : MonoBehaviour {
 
 	IEnumerator DoFadeInOut(){
 		Debug.Log ("FadeIn");
-		// isType is set during the fade so a tap in the middle only completes text rather than
+		// isFade is set until the line starts, so a tap in the fade-in is ignored rather than
 		// starting another fade.
+		isFade = true;
 		isType = true;
 		float alfa = 0;
 		while (alfa < 1.0) {
@@ -270,6 +275,7 @@ public class Story : MonoBehaviour {
 		gameObject.GetComponent<AudioSource> ().volume = PlayerPrefs.GetFloat ("voice");
 		gameObject.GetComponent<AudioSource> ().Play ();
 
+		isFade = false;
 		StartCoroutine ("TypeWitter", situation.voices[current_voice_num].words);
 		current_voice_num++;
 		int rp = current_voice_num;

@@ -25,6 +25,7 @@ public class ApiTests
 		}
 		Assert.True(Post(done => api.UserRegist(uuid, done)));
 		Assert.True(Post(done => api.UserGet(uuid, done)));
+		Assert.True(Post(done => api.UserUpdate(uuid, string.Empty, "token-1", string.Empty, done)));
 		Assert.True(Post(done => api.UserUpdatePasswd(uuid, "100001", "pass1234", done)));
 		Assert.True(Post(done => api.UserUpdateName(uuid, "100001", "山田", "花子", done)));
 		Assert.Equal("山田", (string)game.Server.Users[uuid]["last_name"]);
@@ -36,7 +37,7 @@ public class ApiTests
 		Assert.True(Post(done => api.ChangeCharaId("1", done)));
 		JsonObject user = game.Server.Users[uuid];
 		foreach (string[] field in new[] { new[] { "password", "pass1234" }, new[] { "last_name", "佐藤" }, new[] { "first_name", "太郎" }, new[] { "birth_m", "4" },
-				new[] { "birth_d", "1" }, new[] { "color", "blue" }, new[] { "food", "sushi" }, new[] { "get_ticket", "2" }, new[] { "consume_coin", "100" }, new[] { "chara_id", "1" } }) {
+				new[] { "birth_d", "1" }, new[] { "color", "blue" }, new[] { "food", "sushi" }, new[] { "get_ticket", "2" }, new[] { "consume_coin", "100" }, new[] { "chara_id", "1" }, new[] { "device_token", "token-1" } }) {
 			Assert.Equal(field[1], (string)user[field[0]]);
 		}
 		Assert.Equal("pass1234", Me.instance.getPasswd());
@@ -88,6 +89,10 @@ public class ApiTests
 		download.UnloadAB(prefix, 1);
 		Assert.Null(download.getAssetBundleWithObjectName(prefix, 1, "Panel", (bool status, WWW www, string objectName) => calls.Add("again")));
 		Assert.True(game.Until(() => calls.Count == 10));
+		download.getAssetBundle(name, 3, (bool status, AssetBundle bundle) => calls.Add("first " + status));
+		download.getAssetBundle(name, 3, (bool status, AssetBundle bundle) => calls.Add("second " + status));
+		Assert.True(game.Until(() => calls.Count == 12));
+		Assert.Equal(new[] { "first True", "second True" }, calls.GetRange(10, 2));
 	}
 
 	[Fact]

@@ -115,6 +115,9 @@ public class ReadingTests
 		Next(game, "いい天気");
 		Assert.Contains("audio=voice_1_2 playing", game.Show(Story));
 		game.Tap(Story, "tappedScreen");
+		// Taps during the fade are ignored.
+		game.Tap(Story, "tappedScreen");
+		game.Tap(Story, "tappedScreen");
 		Assert.True(FadesUntil(game, Story, "StoryText \"またね\""));
 		Assert.Contains("backGroundImage sprite=still_1_b", game.Show(Story));
 		Assert.Contains("audio=voice_1_3", game.Show(Story));

@@ -34,14 +34,19 @@ public class SettingTests
 		Assert.Contains("audio=Top playing", game.Show("BgmPlayer"));
 		game.Shows("BgmPlayer", "BgmPlayer audio=Story playing volume=0.11");
 		Assert.Same(bgm.Storys[1], bgm.GetComponent<AudioSource>().clip);
+		// The same track again, its clip named after its file: it fades out and back in.
+		bgm.Storys[1].name = "story_1";
+		bgm.SetBGM("Story");
+		game.Wait(1f);
+		game.Shows("BgmPlayer", "audio=story_1 playing volume=0.11");
 
 		bgm.stopBgm();
-		Assert.Contains("audio=Story playing volume=0\n", game.Show("BgmPlayer"));
+		Assert.Contains("audio=story_1 playing volume=0\n", game.Show("BgmPlayer"));
 		bgm.restartBgm();
-		Assert.Contains("audio=Story playing volume=0.11", game.Show("BgmPlayer"));
-		bgm.FadeOutBGM(0.6f);
-		game.Wait(1f);
-		Assert.InRange(bgm.GetComponent<AudioSource>().volume, 0.03f, 0.04f);
+		Assert.Contains("audio=story_1 playing volume=0.11", game.Show("BgmPlayer"));
+		bgm.FadeOutBGM(1f);
+		game.Wait(1.5f);
+		Assert.Equal(0f, bgm.GetComponent<AudioSource>().volume);
 		bgm.SetBGMNUll();
 		Assert.Contains("BgmPlayer audio=none stopped", game.Show("BgmPlayer"));
 

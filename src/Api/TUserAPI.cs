@@ -153,8 +153,6 @@ namespace Api
 			Debug.Log ("UserUpdateProgress 00");
 
 			WWWForm form = new WWWForm ();
-			// Added even when empty, and a non-empty token is added a second time below.
-			form.AddField ("device_token",deviceToken);
 			if ( uuid != string.Empty )	{ form.AddField ( "uuid" , uuid ); }
 			if ( userId != string.Empty )	{ form.AddField ( "user_id" , userId ); }
 			if ( deviceToken != string.Empty )	{ form.AddField ( "device_token" , deviceToken ); }

@@ -126,13 +126,9 @@ public class BgmPlayer : MonoBehaviour
 					source.volume = 0;
 					
 					source.Play ();
-					
-					StartCoroutine ("FadeIn");
 				}
-				else
-				{
-					StartCoroutine ("FadeIn");
-				}
+				
+				StartCoroutine ("FadeIn");
 			}
 			else
 			{

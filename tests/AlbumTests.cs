@@ -42,11 +42,7 @@ public class AlbumTests
 		game.Wait(0.5f);
 		Assert.StartsWith("Canvas/Album audio=none", Playing(game));
 
-		game.Network(false);
-		game.Tap(Rows + "1", "TappedAutoPlay");
-		Assert.Contains("通信", game.Alert());
-		Assert.Equal(string.Empty, game.Show("Loading/LoadingView"));
-		game.Network(true);
+		game.TapOffline(Rows + "1", "TappedAutoPlay", "Loading/LoadingView");
 		game.Tap(Rows + "1", "TappedAutoPlay");
 		game.Shows("Canvas/Album", "Album audio=voice_5_1 playing");
 		Assert.Contains("voice_5_1/PlayButton sprite=StopImage", game.Show(Rows + "1"));

@@ -8,11 +8,7 @@ public class CharaTests
 	{
 		using Game game = new Game();
 		game.Start();
-		game.Network(false);
-		game.Tap("Canvas/TopPopUP/CharaBanner1", "Tapped");
-		Assert.Contains("通信", game.Alert());
-		Assert.Equal(string.Empty, game.Show("Loading/LoadingView") + game.Show("Canvas/CharaTop"));
-		game.Network(true);
+		game.TapOffline("Canvas/TopPopUP/CharaBanner1", "Tapped", "Loading/LoadingView", "Canvas/CharaTop");
 		Assert.Equal(string.Empty, Commands.Tap("Canvas/TopPopUP/CharaBanner1", "Tapped", null));
 		Assert.Equal("1", TDramaManager.instance.selectedChara);
 		Assert.NotEqual(string.Empty, game.Show("Loading/LoadingView"));
@@ -32,11 +28,7 @@ public class CharaTests
 		using Game game = new Game();
 		game.Start();
 		game.Tap("Canvas/TopPopUP/CharaBanner0", "Tapped");
-		game.Network(false);
-		game.Tap("Canvas", "ViewProfile");
-		Assert.Contains("通信", game.Alert());
-		Assert.Equal(string.Empty, game.Show("Loading/LoadingView") + game.Show("Canvas/Profile"));
-		game.Network(true);
+		game.TapOffline("Canvas", "ViewProfile", "Loading/LoadingView", "Canvas/Profile");
 		game.Tap("Canvas", "ViewProfile");
 		game.Shows("Canvas/Profile", "Canvas/Profile/Image sprite=profile_0");
 		Assert.True(TDramaManager.instance.Assetes.ContainsKey("profile_0"));
@@ -91,11 +83,7 @@ public class CharaTests
 		game.Start();
 		PlayerPrefs.SetInt("isFirst_1", 1);
 		game.OpenStoryList("1");
-		game.Network(false);
-		game.Tap("Canvas/StoryList/Scroll/StoryListGrid/2", "TappedSampleVoice");
-		Assert.Contains("通信", game.Alert());
-		Assert.Equal(string.Empty, game.Show("Loading/LoadingView"));
-		game.Network(true);
+		game.TapOffline("Canvas/StoryList/Scroll/StoryListGrid/2", "TappedSampleVoice", "Loading/LoadingView");
 		game.Tap("Canvas/StoryList/Scroll/StoryListGrid/2", "TappedSampleVoice");
 		game.Shows("Canvas/VoicePlayer", "audio=sample_01_07 playing volume=0.86");
 	}
@@ -126,11 +114,7 @@ public class CharaTests
 		Assert.DoesNotContain("ReadBtn", detail);
 
 		// Its lines, then its bundles, fail to load; each time the list stays, with the error dialog.
-		game.Network(false);
-		game.Tap(grid + "0", "TappedRead");
-		Assert.Contains("通信", game.Alert());
-		Assert.Equal(string.Empty, game.Show("Loading/LoadingChara"));
-		game.Network(true);
+		game.TapOffline(grid + "0", "TappedRead", "Loading/LoadingChara");
 		game.Tap(grid + "0", "TappedRead");
 		Assert.True(game.Until(() => game.Output.Contains(" :00: bg_1_1")));
 		game.Network(false);

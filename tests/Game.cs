@@ -70,6 +70,19 @@ public class Game : IDisposable
 		Environment.SetEnvironmentVariable("GAME_SERVER", up ? server : "http://127.0.0.1:1");
 	}
 
+	/// <summary>Taps with the network lost: the error dialog shows and nothing under the paths stays
+	/// shown. Then the network is back.</summary>
+	public void TapOffline(string path, string method, params string[] gone)
+	{
+		Network(false);
+		Tap(path, method);
+		Assert.Contains("通信", Alert());
+		foreach (string shown in gone) {
+			Assert.Equal(string.Empty, Show(shown));
+		}
+		Network(true);
+	}
+
 	/// <summary>What the scripts and the engine printed so far.</summary>
 	public string Output
 	{
